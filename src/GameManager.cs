@@ -158,7 +158,7 @@ public class GameManager : MonoBehaviour
         HideAllWindow();
 
         //An nut help
-        if (PlayerPrefs.GetInt("Help_Show_DoubleJump") == 1)
+        if (PlayerPrefs.GetInt("HelpDoubleJump") == 1)
         {
             if (helpWD.helpDoubleJump)
                 helpWD.helpDoubleJump.SetActive(false);

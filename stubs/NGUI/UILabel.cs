@@ -1,0 +1,7 @@
+// Stand-in for the NGUI UI library, written for this project (holds values; draws nothing).
+using UnityEngine;
+
+public class UILabel : MonoBehaviour
+{
+	public string text;
+}
