@@ -213,7 +213,10 @@ namespace UnityEngine
 		{
 			if (collidersDirty)
 			{
-				colliders = FindComponents(typeof(Collider)).ConvertAll(c => (Collider)c);
+				colliders.Clear();
+				foreach (GameObject go in objects)
+					foreach (Component c in go.components)
+						if (c is Collider) colliders.Add((Collider)c);
 				collidersDirty = false;
 			}
 			return colliders.FindAll(c => c.enabled && !c.destroyed && c.gameObject.activeInHierarchy);
