@@ -30,7 +30,7 @@ namespace UnityEngine
 		internal static int loadedLevel = -1;
 		internal static System.Random random = new System.Random(0);
 
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 
 		// Every line logged by the game and the stand-ins, in order (cleared by Reset).
 		public static readonly List<string> log = new List<string>();

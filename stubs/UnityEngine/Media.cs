@@ -32,7 +32,6 @@ namespace UnityEngine
 		public Material material
 		{
 			get { return material_ ?? (material_ = new Material()); }
-			set { material_ = value; }
 		}
 	}
 

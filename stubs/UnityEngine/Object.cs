@@ -78,8 +78,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -182,7 +180,7 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return gameObject_; } internal set { gameObject_ = value; } }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
@@ -190,9 +188,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void BroadcastMessage(string methodName, object value) { gameObject.BroadcastMessage(methodName, value); }
 	}
 

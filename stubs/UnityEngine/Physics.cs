@@ -98,7 +98,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public float distance;
 	}
 
 	public static class Physics
@@ -274,7 +273,7 @@ namespace UnityEngine
 				if (enter <= best)
 				{
 					best = enter;
-					hit = new RaycastHit { collider = c, distance = enter };
+					hit = new RaycastHit { collider = c };
 				}
 			}
 			return hit.collider != null;
