@@ -307,7 +307,7 @@ public static class Scenes
 		return Prefab(part);
 	}
 
-	// A moving platform, a swing, a bridge over a pit, a cog and the goal.
+	// A moving platform, a swing, a bridge over a pit, a cog, coins and the goal.
 	static GameObject Part2()
 	{
 		GameObject part = Part(2, true);
@@ -330,6 +330,7 @@ public static class Scenes
 		Box(Make("Plank", bridge, 0, -0.6f), 4, 0.5f, false);
 		Box(Make("Cog", part, 38, 3), 1, 6, true, "CogDown").AddComponent<DropDown>();
 
+		Coins(part, 41, 3);
 		Box(Make("Goal", part, 47, 1), 1, 2, true, "CompletedLevel");
 		return Prefab(part);
 	}

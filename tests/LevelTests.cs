@@ -137,6 +137,7 @@ public class LevelTests
 		Play.Put(hero, 13, 3.2f, 150);
 		Assert.Null(GameObject.Find("PowerUp(Clone)"));
 		Assert.Equal(1.34f, hero.transform.localScale.y, 2);
+		Assert.True(hero.GetComponent<CharacterController>().isGrounded);
 
 		Play.Put(hero, 45, 0.5f);
 		GameObject fly = GameObject.Find("FlyEnemy");

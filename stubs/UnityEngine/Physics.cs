@@ -148,14 +148,16 @@ namespace UnityEngine
 			CollisionFlags flags = CollisionFlags.None;
 			Collider hit = null;
 
+			// A box that a collider's face cuts is pushed back out to that face.
 			float dx = motion.x;
 			Box b = self.Bounds();
+			float cx = (b.minX + b.maxX) / 2;
 			foreach (Collider o in solids)
 			{
 				Box ob = o.Bounds();
 				if (!(b.minY < ob.maxY - Eps && b.maxY > ob.minY + Eps)) continue;
-				if (dx > 0 && b.maxX <= ob.minX + Eps && b.maxX + dx > ob.minX) { dx = ob.minX - b.maxX; hit = o; }
-				if (dx < 0 && b.minX >= ob.maxX - Eps && b.minX + dx < ob.maxX) { dx = ob.maxX - b.minX; hit = o; }
+				if (dx > 0 && cx <= ob.minX && b.maxX + dx > ob.minX) { dx = ob.minX - b.maxX; hit = o; }
+				if (dx < 0 && cx >= ob.maxX && b.minX + dx < ob.maxX) { dx = ob.maxX - b.minX; hit = o; }
 			}
 			mover.position += new Vector3(dx, 0, 0);
 			if (hit != null) { flags |= CollisionFlags.Sides; if (hits != null) hits.Add(hit); }
@@ -163,12 +165,13 @@ namespace UnityEngine
 			hit = null;
 			float dy = motion.y;
 			b = self.Bounds();
+			float cy = (b.minY + b.maxY) / 2;
 			foreach (Collider o in solids)
 			{
 				Box ob = o.Bounds();
 				if (!(b.minX < ob.maxX - Eps && b.maxX > ob.minX + Eps)) continue;
-				if (dy > 0 && b.maxY <= ob.minY + Eps && b.maxY + dy > ob.minY) { dy = ob.minY - b.maxY; hit = o; }
-				if (dy < 0 && b.minY >= ob.maxY - Eps && b.minY + dy < ob.maxY) { dy = ob.maxY - b.minY; hit = o; }
+				if (dy > 0 && cy <= ob.minY && b.maxY + dy > ob.minY) { dy = ob.minY - b.maxY; hit = o; }
+				if (dy < 0 && cy >= ob.maxY && b.minY + dy < ob.maxY) { dy = ob.maxY - b.minY; hit = o; }
 			}
 			mover.position += new Vector3(0, dy, 0);
 			if (hit != null)
