@@ -341,7 +341,7 @@ namespace UnityEngine
 				bool engine = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
 					if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
@@ -361,7 +361,7 @@ namespace UnityEngine
 				return copy;
 			}
 			Type type = value.GetType();
-			if (type.IsValueType || !type.IsSerializable || type.Assembly != typeof(Engine).Assembly) return value;
+			if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly != typeof(Engine).Assembly) return value;
 			object instance = Activator.CreateInstance(type, true);
 			CopyFields(value, instance, map);
 			return instance;
