@@ -130,7 +130,7 @@ namespace UnityEngine
 			}
 
 			foreach (MonoBehaviour mb in Behaviours())
-				if (mb.started && mb.enabled && !mb.destroyed) Call(mb, "Update", null);
+				if (Runs(mb)) Call(mb, "Update", null);
 
 			foreach (MonoBehaviour mb in Behaviours())
 			{
@@ -142,7 +142,7 @@ namespace UnityEngine
 			}
 
 			foreach (MonoBehaviour mb in Behaviours())
-				if (mb.started && mb.enabled && !mb.destroyed) Call(mb, "LateUpdate", null);
+				if (Runs(mb)) Call(mb, "LateUpdate", null);
 
 			Physics.Step();
 			Camera.Visibility();
@@ -153,6 +153,12 @@ namespace UnityEngine
 				destroys.Remove(d);
 				DestroyNow(d.Key);
 			}
+		}
+
+		// Enabled, started and still on an active object (an earlier call may have switched it off).
+		static bool Runs(MonoBehaviour mb)
+		{
+			return mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy;
 		}
 
 		static List<MonoBehaviour> Behaviours()
