@@ -67,14 +67,11 @@ namespace UnityEngine
 			if (held) mouseButtons.Add(button); else mouseButtons.Remove(button);
 		}
 
-		// A prefab (asset) and its children are never started, updated, found, simulated or unloaded.
+		// A prefab (asset), marked once built, leaves the scene with its children: it is never
+		// started, updated, found, simulated or unloaded.
 		public static void SetPrefab(GameObject go)
 		{
-			foreach (Transform t in Tree(go.transform))
-			{
-				t.gameObject.asset = true;
-				objects.Remove(t.gameObject);
-			}
+			foreach (Transform t in Tree(go.transform)) objects.Remove(t.gameObject);
 			collidersDirty = true;
 		}
 

@@ -73,7 +73,6 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		[NonSerialized] internal List<Component> components = new List<Component>();
-		[NonSerialized] internal bool asset;
 		bool active = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -242,11 +241,7 @@ namespace UnityEngine
 				Vector3 world = position;
 				if (parent_ != null) parent_.children.Remove(this);
 				parent_ = value;
-				if (value != null)
-				{
-					value.children.Add(this);
-					if (value.gameObject.asset) Engine.SetPrefab(gameObject);
-				}
+				if (value != null) value.children.Add(this);
 				position = world;
 			}
 		}
