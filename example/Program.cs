@@ -68,13 +68,25 @@ public static class Program
 		foreach (GUIText t in Object.FindObjectsOfType<GUIText>()) Console.WriteLine("text " + Path(t) + ": " + t.text);
 		foreach (SpriteRenderer r in Object.FindObjectsOfType<SpriteRenderer>()) Console.WriteLine("background " + r.name + ": " + (r.sprite ? r.sprite.name : ""));
 		foreach (EnemyTurtle e in Object.FindObjectsOfType<EnemyTurtle>()) Console.WriteLine("turtle at " + e.transform.position + ": " + e.status);
+		if (GameManager.instance)
+		{
+			GameObject[] parts = GameManager.instance.autoMaps.listObjects;
+			for (int i = 0; i < parts.Length; i++)
+			{
+				if (!parts[i]) continue;
+				Transform part = parts[i].transform;
+				string[] held = new string[part.childCount];
+				for (int j = 0; j < held.Length; j++) held[j] = part.GetChild(j).name + " " + part.GetChild(j).position;
+				Console.WriteLine("part " + i + " at " + part.position + ": " + string.Join(", ", held));
+			}
+		}
 		if (GameManager.instance && GameManager.instance.mario)
 		{
 			Transform hero = GameManager.instance.mario.transform;
 			CharacterController body = hero.GetComponent<CharacterController>();
 			Console.WriteLine("hero at " + hero.position + " scale " + hero.localScale
 				+ (GameManager.instance.isDeath ? " dead" : body && body.isGrounded ? " grounded" : " in the air")
-				+ (GameManager.instance.isPause ? ", paused" : ""));
+				+ (GameManager.instance.isPause ? ", paused" : "") + ", camera at " + Camera.main.transform.position);
 		}
 	}
 }

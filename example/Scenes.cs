@@ -272,6 +272,9 @@ public static class Scenes
 		Board(part, 22, BilboarHelp.HelpType.DoubleJump, "Press jump again in the air to jump higher");
 		Item("FireFlower", "Item_FireBullet", part, 25);
 		Item("ExtraLife", "Item_ExtraLife", part, 27);
+		ItemBox(part, 36, Item_Box.TypeBox.PowerExtra, a);
+		ItemBox(part, 38, Item_Box.TypeBox.Flower_Fire, a);
+		ItemBox(part, 40, Item_Box.TypeBox.Keys, a);
 		return Prefab(part);
 	}
 

@@ -147,7 +147,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ACoinBoxGivesItsCountThenTurnsEmptyAndAPowerUpBoxPutsItsItemAbove()
+	public void ACoinBoxGivesItsCountThenTurnsEmptyAndTheOtherBoxesPutTheirItemAbove()
 	{
 		Play.StartLevel("1_1");
 		GameObject hero = Play.Hero;
@@ -176,6 +176,15 @@ public class LevelTests
 		Play.Frames(20);
 		Assert.Null(GameObject.Find("PowerUpBox"));
 		Assert.Equal(2.8f, GameObject.Find("PowerUp(Clone)").transform.position.y, 2);
+
+		string[] items = { "ExtraLife(Clone)", "FireFlower(Clone)", "Key(Clone)" };
+		for (int i = 0; i < items.Length; i++)
+		{
+			Play.Put(hero, 36 + 2 * i, 0.5f);
+			Play.Press("Jump");
+			Play.Frames(20);
+			Assert.Equal(36f + 2 * i, GameObject.Find(items[i]).transform.position.x);
+		}
 	}
 }
 
