@@ -60,7 +60,6 @@ public static class Scenes
 		GameObject go = Make("Adv");
 		GameAdv adv = go.AddComponent<GameAdv>();
 		adv.txtInfo = go.AddComponent<GUIText>();
-		adv.timeWaiting = 4;
 		adv.nextLevel = "0.Loading";
 	}
 

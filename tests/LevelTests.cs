@@ -60,6 +60,30 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void WithoutTheSpriteSheetTheHeroFlipsToFaceLeftAndShowsItsRunJumpAndAttackTextures()
+	{
+		Play.StartLevel("1_1");
+		GameObject hero = Play.Hero;
+		MarioController mario = hero.GetComponent<MarioController>();
+		mario.isAnimSpriteSheet = false;
+		Play.Put(hero, 25, 0.5f);
+		Play.Put(hero, 30, 0.5f);
+		Engine.SetAxis("Horizontal", -1);
+		Play.Frames(10);
+		Assert.Equal(-1f, hero.transform.localScale.x);
+		Assert.Same(mario.playerAvatar.animTex_run[0], hero.renderer.material.mainTexture);
+		Engine.SetAxis("Horizontal", 0);
+		Play.Press("Jump");
+		Play.Frames(10);
+		Assert.Same(mario.playerAvatar.animTex_jump[0], hero.renderer.material.mainTexture);
+		Play.Frames(60);
+		// Standing, the idle texture comes every other frame; fire in a frame it does not.
+		if (!mario.playerAvatar.canAnimate) Play.Frames(1);
+		Play.Press("Fire1");
+		Assert.Same(mario.playerAvatar.animTex_Attack[0], hero.renderer.material.mainTexture);
+	}
+
+	[Fact]
 	public void OnScreenButtonsRampTheSpeedAndReleaseStops()
 	{
 		Play.StartLevel("1_1");
@@ -67,9 +91,13 @@ public class LevelTests
 		Play.Send("GameManager", "PressRight");
 		Play.Frames(5);
 		Assert.Equal(30.15f, Play.Hero.transform.position.x, 2);
+		// Reversing drops the speed to 0 first.
+		Play.Send("GameManager", "PressLeft");
+		Play.Frames(5);
+		Assert.Equal(30f, Play.Hero.transform.position.x, 2);
 		Play.Send("GameManager", "UnPressing");
 		Play.Frames(5);
-		Assert.Equal(30.15f, Play.Hero.transform.position.x, 2);
+		Assert.Equal(30f, Play.Hero.transform.position.x, 2);
 		Play.Send("GameManager", "PressingJump");
 		Assert.True(Play.Highest(Play.Hero, 30) > 1.5f);
 	}

@@ -37,6 +37,10 @@ public class PowerTests
 		Play.Put(Play.Hero, 45, 0.5f);
 		Play.Put(Play.Hero, 76, 0.5f, 0);
 		Assert.InRange(Play.Highest(Play.Hero, 60), 6.5f, 7);
+		// In the air the camera follows x and holds the last grounded height.
+		Vector3 cam = GameObject.Find("Main Camera").transform.position;
+		Assert.Equal(Play.Hero.transform.position.x, cam.x);
+		Assert.Equal(0.5f, cam.y, 2);
 		Play.Put(Play.Hero, 72, 0.5f, 40);
 		Assert.Equal(8f, Play.Hero.GetComponent<MarioController>().playPro.idleJump);
 	}

@@ -4,10 +4,9 @@ using UnityEngine;
 public class TweenAlpha : UITweener
 {
 	public float from, to;
-	public float value;
 
+	// Nothing is drawn, so the alpha is not kept.
 	protected override void Apply(float f)
 	{
-		value = from + (to - from) * f;
 	}
 }

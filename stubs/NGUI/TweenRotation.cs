@@ -4,10 +4,9 @@ using UnityEngine;
 public class TweenRotation : UITweener
 {
 	public Vector3 from, to;
-	public Vector3 value;
 
+	// Nothing is drawn, so the rotation is not kept.
 	protected override void Apply(float f)
 	{
-		value = from + (to - from) * f;
 	}
 }

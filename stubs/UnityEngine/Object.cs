@@ -66,8 +66,6 @@ namespace UnityEngine
 		{
 			return (T[])FindObjectsOfType(typeof(T));
 		}
-
-		public override string ToString() { return name; }
 	}
 
 	public sealed class GameObject : Object

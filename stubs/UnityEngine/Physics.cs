@@ -10,17 +10,16 @@ namespace UnityEngine
 		public float minX, maxX, minY, maxY;
 	}
 
-	// Its box is transform.position + center, size x localScale.
+	// Its box is at transform.position, size x localScale.
 	public class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
 		internal Box Bounds()
 		{
-			Vector3 p = transform.position + center;
+			Vector3 p = transform.position;
 			Vector3 s = transform.localScale;
 			float w = Math.Abs(size.x * s.x) / 2f, h = Math.Abs(size.y * s.y) / 2f;
 			return new Box { minX = p.x - w, maxX = p.x + w, minY = p.y - h, maxY = p.y + h };
