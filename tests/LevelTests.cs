@@ -66,6 +66,7 @@ public class LevelTests
 		GameObject hero = Play.Hero;
 		MarioController mario = hero.GetComponent<MarioController>();
 		mario.isAnimSpriteSheet = false;
+		// The fire flower's bullets, for the shot below.
 		Play.Put(hero, 25, 0.5f);
 		Play.Put(hero, 30, 0.5f);
 		Engine.SetAxis("Horizontal", -1);
