@@ -180,6 +180,8 @@ public class MarioController : MonoBehaviour
 	private bool isAttack_;
 	private bool isPowerUpMario = false;
 	private bool cantDeathLess = false;
+	// Blinks and invulnerability items now running; the last to end clears cantDeathLess.
+	private int countDeathLess = 0;
 
 	public float timeMagnetCounDown = 10;
 	public float radiusMagnet = 10;
@@ -1105,6 +1107,7 @@ public class MarioController : MonoBehaviour
     IEnumerator BlinkColorManrio(int upDir = 1)
     {
         cantDeathLess = true;
+        countDeathLess++;
 
         effectDeathLess.SetActive(true);
         float timeBlink = 0.2f;
@@ -1141,6 +1144,9 @@ public class MarioController : MonoBehaviour
 				transform.position += new Vector3(0, deltaUp, 0);
 			}
 		}
+
+        if (--countDeathLess > 0)
+            yield break;
 
         cantDeathLess = false;
         effectDeathLess.SetActive(false);
@@ -1214,9 +1220,13 @@ public class MarioController : MonoBehaviour
     IEnumerator DelayDeathLess()
     {
         cantDeathLess = true;
+        countDeathLess++;
 
         effectDeathLess.SetActive(true);
         yield return new WaitForSeconds(timeDeathLessCounDown);
+
+        if (--countDeathLess > 0)
+            yield break;
 
         cantDeathLess = false;
         effectDeathLess.SetActive(false);

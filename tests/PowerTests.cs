@@ -26,7 +26,13 @@ public class PowerTests
 
 		Play.Put(hero, 73, 0.5f, 2);
 		Assert.NotNull(GameObject.Find("DeathLessEffect"));
-		Play.Frames(600);
+		// A power-up's blink that ends within the ten seconds leaves it on.
+		Play.Put(hero, 13, 0.5f);
+		Play.Press("Jump");
+		Play.Frames(40);
+		Play.Put(hero, 13, 3.2f, 150);
+		Assert.NotNull(GameObject.Find("DeathLessEffect"));
+		Play.Frames(400);
 		Assert.Null(GameObject.Find("DeathLessEffect"));
 	}
 
