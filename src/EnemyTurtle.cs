@@ -415,11 +415,12 @@ public class EnemyTurtle : MonoBehaviour
     {
         canAnimate = false;
         yield return new WaitForSeconds(animDetails.timeAni);
-        aniMat.mainTexture = animDetails.RunTex[idxTex];
 
         idxTex++;
         if (idxTex >= animDetails.RunTex.Length)
             idxTex = 0;
+
+        aniMat.mainTexture = animDetails.RunTex[idxTex];
 
         canAnimate = true;
     }

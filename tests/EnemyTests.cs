@@ -19,10 +19,15 @@ public class EnemyTests
 	{
 		Part1(45);
 		GameObject turtle = GameObject.Find("Turtle");
+		// The idle clip has more textures than the run clip that follows it.
+		AnimationDetails clips = turtle.GetComponent<EnemyTurtle>().animDetails;
+		clips.IdleTex = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
 		Play.Frames(60);
 		Assert.Equal(62f, turtle.transform.position.x);
+		Play.Put(Play.Hero, 57, 0.5f);
 		Play.Put(Play.Hero, 60, 0.5f, 60);
 		Assert.True(turtle.transform.position.x < 61.9f);
+		Assert.Same(clips.RunTex[0], turtle.renderer.material.mainTexture);
 		Play.Frames(300);
 		Assert.True(Game.isDeath);
 		Assert.InRange(turtle.transform.position.x - Play.Hero.transform.position.x, 0.4f, 0.5f);
