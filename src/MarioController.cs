@@ -196,6 +196,8 @@ public class MarioController : MonoBehaviour
     private bool isSpiderPingPong = false;
     private bool canSpiderPingPong = true;
     private bool isMagnetTrigger = false;
+    // Magnet items now running; the last to end switches the magnet off.
+    private int countMagnet = 0;
     private bool isJumpPlatform = false;
 	
     [HideInInspector]
@@ -1209,9 +1211,12 @@ public class MarioController : MonoBehaviour
     IEnumerator DelayMagnet()
     {
         isMagnetTrigger = true;
+        countMagnet++;
 
         effectMagnet.SetActive(true);
         yield return new WaitForSeconds(timeMagnetCounDown);
+        if (--countMagnet > 0)
+            yield break;
         isMagnetTrigger = false;
 
         effectMagnet.SetActive(false);
