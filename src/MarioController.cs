@@ -709,7 +709,9 @@ public class MarioController : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
         canSpiderPingPong = true;
 
-        transform.parent = null;
+        // Lets go only of a swing touched while grabbing was blocked, not of a moving platform.
+        if (transform.parent && transform.parent.tag == "SpiderPingPong")
+            transform.parent = null;
     }
 
     #region PC And Mobile Input
