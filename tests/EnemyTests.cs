@@ -19,7 +19,7 @@ public class EnemyTests
 	{
 		Part1(45);
 		GameObject turtle = GameObject.Find("Turtle");
-		// The idle clip has more textures than the run clip that follows it.
+		// Seen from 5 units away it idles, on a clip with more textures than the run clip of the chase.
 		AnimationDetails clips = turtle.GetComponent<EnemyTurtle>().animDetails;
 		clips.IdleTex = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
 		Play.Frames(60);
