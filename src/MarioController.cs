@@ -232,8 +232,6 @@ public class MarioController : MonoBehaviour
 		}
     }
 
-	private static Dictionary<string, int> ct = null;
-	
     void Update()
     {
 		if(GameManager.instance.isPause){
