@@ -364,10 +364,10 @@ public class EnemyTurtle : MonoBehaviour
                     if (hit.collider.tag == "EnemyDeath")
                     {
                         print("Call kill enemy");
-                        EnemyFly temp = hit.collider.GetComponent<EnemyFly>();
-                        if (temp)
+                        EnemyFly enemyFly = hit.collider.GetComponent<EnemyFly>();
+                        if (enemyFly)
                         {
-                            temp.CallDeathEnemy(null);
+                            enemyFly.CallDeathEnemy(null);
                         }
                         // For an EnemyDeath hit, direction flips here and again below, so the
                         // shell keeps going. Any other side hit reverses it.

@@ -9,9 +9,9 @@ public class FireBallScript : MonoBehaviour
     	// the fireball.
     	if(col.collider.tag =="Tile_Brick")
     	{
-    		TitleBrickBreak temp = col.gameObject.GetComponent<TitleBrickBreak>();
+    		TitleBrickBreak brick = col.gameObject.GetComponent<TitleBrickBreak>();
     		
-    		temp.ChangeCountLife(-1);
+    		brick.ChangeCountLife(-1);
     		
     		Destroy(gameObject);
     	}

@@ -126,10 +126,10 @@ public class GameManager : MonoBehaviour
         //if have key to pass level, show it up!
         if (instance.comLevelWD.passKey > 0)
         {
-            string temp = "World: " + numMode + " - Level: " + numLevel + "\n" +
+            string strHelp = "World: " + numMode + " - Level: " + numLevel + "\n" +
                 "You find " + instance.comLevelWD.passKey + " key to pass level";
 
-            ShowHelp(temp);
+            ShowHelp(strHelp);
         }
     }
 

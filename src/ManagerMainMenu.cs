@@ -136,11 +136,11 @@ public class ManagerMainMenu : MonoBehaviour {
 		
 		// Destroy old level.
 		LevelSelected[] listLevel = levelDetails.level_Grid.GetComponentsInChildren<LevelSelected>();
-		foreach (LevelSelected go in listLevel)
+		foreach (LevelSelected oldLevel in listLevel)
 		{
 			// DestroyImmediate, because Destroy is deferred and Reposition would still lay out the
 			// old children.
-			DestroyImmediate(go.gameObject);
+			DestroyImmediate(oldLevel.gameObject);
 		}
 		
 		// Create new gird by current selected mode.
@@ -206,11 +206,11 @@ public class ManagerMainMenu : MonoBehaviour {
 	{
 		int UlocMode = UnityEngine.PlayerPrefs.GetInt("UlocMode");
 		// The clicked world object's name must be its number; otherwise int.Parse throws.
-		int i = int.Parse(mode.name);
+		int idxMode = int.Parse(mode.name);
 		
-		if (i <= UlocMode)
+		if (idxMode <= UlocMode)
 		{
-			StartCoroutine(ModeAction(i));
+			StartCoroutine(ModeAction(idxMode));
 		}
 	}
 	
