@@ -409,15 +409,11 @@ public class MarioController : MonoBehaviour
 
                 break;
             case "NextPartTrigger":
-
-                int idx = 0;
-
                 // The trigger's name must be a part index. It is disabled only after a successful
                 // parse and map build, so a failure is logged and can fire again.
                 try
                 {
-                    idx = int.Parse(other.name);
-                    GameManager.instance.CreatePartOfMaps(idx, 1);
+                    GameManager.instance.CreatePartOfMaps(int.Parse(other.name), 1);
                     other.enabled = false;
 
                 }
@@ -427,15 +423,10 @@ public class MarioController : MonoBehaviour
                 }
                 break;
             case "PrevPartTrigger":
-
-
-                int idx2 = 0;
-
                 try
                 {
-                    idx2 = int.Parse(other.name);
                     // -1 builds the part before the current one, and 1 the part after.
-                    GameManager.instance.CreatePartOfMaps(idx2, -1);
+                    GameManager.instance.CreatePartOfMaps(int.Parse(other.name), -1);
                     other.enabled = false;
                 }
                 catch (Exception e)
