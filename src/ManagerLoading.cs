@@ -15,7 +15,7 @@ public class ManagerLoading : MonoBehaviour
 		StartSettingSound ();
 		
 		if (isLoadLevel) {
-			string[] modeLevel = UnityEngine.PlayerPrefs.GetString ("NameLevel").Split ('_');
+			string[] modeLevel = PlayerPrefs.GetString ("NameLevel").Split ('_');
 			// A name like "2_5" shows "World: 2   Level: 5"; int.Parse throws if either part is
 			// not a number.
 			if (modeLevel.Length > 1) {
@@ -33,7 +33,7 @@ public class ManagerLoading : MonoBehaviour
 	}
 	
 	private void StartSettingSound() {
-		int Sound = UnityEngine.PlayerPrefs.GetInt("SoundSetting");
+		int Sound = PlayerPrefs.GetInt("SoundSetting");
 		if(Sound == 1)
 		{
 			ActionToggleSound(true);

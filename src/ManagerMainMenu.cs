@@ -67,7 +67,7 @@ public class ManagerMainMenu : MonoBehaviour {
 	
 	public void Start_ClickToggleSound()
 	{
-		int Sound = UnityEngine.PlayerPrefs.GetInt("SoundSetting");
+		int Sound = PlayerPrefs.GetInt("SoundSetting");
 		
 		// On-->off
 		if(Sound == 1)
@@ -79,14 +79,14 @@ public class ManagerMainMenu : MonoBehaviour {
 			Sound = 1;
 		}
 		// A missing key reads as 0, so the first toggle turns sound on.
-		UnityEngine.PlayerPrefs.SetInt("SoundSetting", Sound);
+		PlayerPrefs.SetInt("SoundSetting", Sound);
 		
 		SettingSoundButton();
 	}
 	
 	void SettingSoundButton()
 	{
-		int Sound = UnityEngine.PlayerPrefs.GetInt("SoundSetting");
+		int Sound = PlayerPrefs.GetInt("SoundSetting");
 		
 		if(Sound == 1)
 		{
@@ -129,10 +129,10 @@ public class ManagerMainMenu : MonoBehaviour {
 		
 		// Get selected mode
 		numLevel = modeDetails.numLevelMode[idxMode - 1];
-		unlockLevel = UnityEngine.PlayerPrefs.GetInt("Mode" + idxMode + "_Unlock");
+		unlockLevel = PlayerPrefs.GetInt("Mode" + idxMode + "_Unlock");
 		
 		// Save this mode's total level.
-		UnityEngine.PlayerPrefs.SetInt("TotalLevels", numLevel);
+		PlayerPrefs.SetInt("TotalLevels", numLevel);
 		
 		// Destroy old level.
 		LevelSelected[] listLevel = levelDetails.level_Grid.GetComponentsInChildren<LevelSelected>();
@@ -204,7 +204,7 @@ public class ManagerMainMenu : MonoBehaviour {
 	
 	public void Mode_ClickOn(GameObject mode)
 	{
-		int UlocMode = UnityEngine.PlayerPrefs.GetInt("UlocMode");
+		int UlocMode = PlayerPrefs.GetInt("UlocMode");
 		// The clicked world object's name must be its number; otherwise int.Parse throws.
 		int idxMode = int.Parse(mode.name);
 		
@@ -216,7 +216,7 @@ public class ManagerMainMenu : MonoBehaviour {
 	
 	void UnlockMode()
 	{
-		int UlocMode = UnityEngine.PlayerPrefs.GetInt("UlocMode");
+		int UlocMode = PlayerPrefs.GetInt("UlocMode");
 		for (int i = 0; i < modeDetails.listModeLock.Length; i++)
 		{
 			// With UlocMode 2, the locks at index 0 and 1 are hidden and the rest are shown.
