@@ -205,9 +205,9 @@ public class MarioController : MonoBehaviour
 
     void Start()
     {
+        // The static instance lets other scripts reach the current hero.
         instance = this;
 
-        // The static instance lets other scripts reach the current hero.
         animateMat = gameObject.renderer.material;
         animSprite = gameObject.GetComponent<AnimSprite>();
 
