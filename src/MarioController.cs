@@ -392,8 +392,8 @@ public class MarioController : MonoBehaviour
                 Destroy(other.collider);
                 if (bilboarHelp.helpType == BilboarHelp.HelpType.DoubleJump)
                 {
-                    // The double-jump hint is shown once ever, because PlayerPrefs persists across
-                    // sessions. Other boards are removed after showing.
+                    // The double-jump hint is shown once until a loading screen clears HelpDoubleJump.
+                    // Other boards are removed after showing.
                     if (PlayerPrefs.GetInt("HelpDoubleJump") == 0)
                     {
                         GameManager.instance.ShowHelp(bilboarHelp.strHelp);
